@@ -1,0 +1,92 @@
+using UnityEngine;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+[System.Serializable()]
+public class checkpoints : MonoBehaviour
+{
+    [System.NonSerialized()]
+    public static Transform playerTransform;
+
+
+    private GameObject truck;
+    private GameObject trucks;
+    public Transform cp1;
+    public Transform cp2;
+    public Transform R1;
+    public GameObject lapFinish;
+    public GUITexture respawn;
+    private Transform lastCheckPoint;
+
+    public virtual void Start()
+    {
+        playerTransform = GameObject.Find("Truck").transform;
+        if (playerTransform == GameObject.Find("Truck").transform)
+            print("done");
+        truck = GameObject.Find("CheckPoints");
+        trucks = GameObject.Find("Truck");
+        lastCheckPoint = R1;
+        CarCheckpoint.currentLap = 1;
+    }
+
+    public virtual void Update()
+    {
+        {
+            var touches = Input.touches;
+            int i = 0;
+            int length = touches.Length;
+            while (i < length)
+            {
+                Touch touch = touches[i];
+                // A held, unmoving touch matches every frame, keeping the truck at the respawn
+                // point while held.
+                if (touch.phase == TouchPhase.Stationary && respawn.HitTest(touch.position))
+                {
+                    trucks.transform.position = lastCheckPoint.position;
+                    trucks.transform.rotation = lastCheckPoint.rotation;
+                }
+                i++;
+            }
+        }
+    }
+
+    public virtual System.Collections.IEnumerator OnTriggerEnter(Collider other)
+    {
+        bool boolean = true;
+        if (other.tag == "respawn")
+        {
+            // lastCheckPoint starts as R1, so these writes move the R1 transform itself to the
+            // respawn gate just passed.
+            lastCheckPoint.position = other.transform.position;
+            lastCheckPoint.rotation = other.transform.rotation;
+            print("doneeeeeee");
+        }
+        print("done");
+        // The gates alternate: only a pass through cp1 adds a lap, and it then hands over to cp2,
+        // so a lap counts only after both are crossed in turn.
+        if (cp1.active == boolean && other.tag == "checkpoint")
+        {
+            CarCheckpoint.currentLap += 1;
+            cp1.active = false;
+            cp2.active = true;
+            yield return new WaitForSeconds(1f);
+            lapFinish.active = false;
+            print("ok");
+        }
+        else
+        {
+            if (cp2.active == boolean && other.tag == "checkpoint")
+            {
+                cp1.active = true;
+                cp2.active = false;
+                yield return new WaitForSeconds(1f);
+                lapFinish.active = true;
+            }
+        }
+        (((TextMesh)(truck.GetComponentInChildren(typeof(TextMesh)))) as TextMesh).text = RuntimeServices.op_Addition("LAP ", CarCheckpoint.currentLap);
+        print("ok");
+        // Laps start at 1, so 6 means five laps are done.
+        if (CarCheckpoint.currentLap == 6)
+            (((TextMesh)(truck.GetComponentInChildren(typeof(TextMesh)))) as TextMesh).text = "FINISH";
+    }
+}
