@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CarCheckpoint : MonoBehaviour
+{
+    public static int currentLap;
+}
