@@ -9,8 +9,8 @@ public class checkpoints : MonoBehaviour
     public static Transform playerTransform;
 
 
+    private GameObject lapBoard;
     private GameObject truck;
-    private GameObject trucks;
     public Transform cp1;
     public Transform cp2;
     public Transform R1;
@@ -23,8 +23,8 @@ public class checkpoints : MonoBehaviour
         playerTransform = GameObject.Find("Truck").transform;
         if (playerTransform == GameObject.Find("Truck").transform)
             print("done");
-        truck = GameObject.Find("CheckPoints");
-        trucks = GameObject.Find("Truck");
+        lapBoard = GameObject.Find("CheckPoints");
+        truck = GameObject.Find("Truck");
         lastCheckPoint = R1;
         CarCheckpoint.currentLap = 1;
     }
@@ -42,8 +42,8 @@ public class checkpoints : MonoBehaviour
                 // point while held.
                 if (touch.phase == TouchPhase.Stationary && respawn.HitTest(touch.position))
                 {
-                    trucks.transform.position = lastCheckPoint.position;
-                    trucks.transform.rotation = lastCheckPoint.rotation;
+                    truck.transform.position = lastCheckPoint.position;
+                    truck.transform.rotation = lastCheckPoint.rotation;
                 }
                 i++;
             }
@@ -83,10 +83,10 @@ public class checkpoints : MonoBehaviour
                 lapFinish.active = true;
             }
         }
-        (((TextMesh)(truck.GetComponentInChildren(typeof(TextMesh)))) as TextMesh).text = RuntimeServices.op_Addition("LAP ", CarCheckpoint.currentLap);
+        (((TextMesh)(lapBoard.GetComponentInChildren(typeof(TextMesh)))) as TextMesh).text = RuntimeServices.op_Addition("LAP ", CarCheckpoint.currentLap);
         print("ok");
         // Laps start at 1, so 6 means five laps are done.
         if (CarCheckpoint.currentLap == 6)
-            (((TextMesh)(truck.GetComponentInChildren(typeof(TextMesh)))) as TextMesh).text = "FINISH";
+            (((TextMesh)(lapBoard.GetComponentInChildren(typeof(TextMesh)))) as TextMesh).text = "FINISH";
     }
 }
