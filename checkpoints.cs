@@ -1,6 +1,4 @@
 using UnityEngine;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [System.Serializable()]
 public class checkpoints : MonoBehaviour
@@ -52,7 +50,6 @@ public class checkpoints : MonoBehaviour
 
     public virtual System.Collections.IEnumerator OnTriggerEnter(Collider other)
     {
-        bool boolean = true;
         if (other.tag == "respawn")
         {
             // lastCheckPoint starts as R1, so these writes move the R1 transform itself to the
@@ -64,7 +61,7 @@ public class checkpoints : MonoBehaviour
         print("done");
         // The gates alternate: only a pass through cp1 adds a lap, and it then hands over to cp2,
         // so a lap counts only after both are crossed in turn.
-        if (cp1.active == boolean && other.tag == "checkpoint")
+        if (cp1.active && other.tag == "checkpoint")
         {
             CarCheckpoint.currentLap += 1;
             cp1.active = false;
@@ -75,7 +72,7 @@ public class checkpoints : MonoBehaviour
         }
         else
         {
-            if (cp2.active == boolean && other.tag == "checkpoint")
+            if (cp2.active && other.tag == "checkpoint")
             {
                 cp1.active = true;
                 cp2.active = false;
@@ -83,10 +80,10 @@ public class checkpoints : MonoBehaviour
                 lapFinish.active = true;
             }
         }
-        (((TextMesh)(lapBoard.GetComponentInChildren(typeof(TextMesh)))) as TextMesh).text = RuntimeServices.op_Addition("LAP ", CarCheckpoint.currentLap);
+        ((TextMesh)lapBoard.GetComponentInChildren(typeof(TextMesh))).text = "LAP " + CarCheckpoint.currentLap;
         print("ok");
         // Laps start at 1, so 6 means five laps are done.
         if (CarCheckpoint.currentLap == 6)
-            (((TextMesh)(lapBoard.GetComponentInChildren(typeof(TextMesh)))) as TextMesh).text = "FINISH";
+            ((TextMesh)lapBoard.GetComponentInChildren(typeof(TextMesh))).text = "FINISH";
     }
 }
