@@ -44,7 +44,7 @@ public class timer : MonoBehaviour
         lap = false;
         StartCoroutine(StartCountDown());
         timecount = 0;
-        timeCounter.text = string.Format("{00:00}:{1:00}:{2:00}", min, sec, fraction);
+        timeCounter.text = string.Format("{0:00}:{1:00}:{2:00}", min, sec, fraction);
     }
 
     void Start()
@@ -82,7 +82,7 @@ public class timer : MonoBehaviour
             sec = (int)(timecount % 60);
 		    // Tenths digit, shown padded: 83.47 s gives "01:23:04".
 		    fraction = (int) (timecount*10 % 10);
-		    timeCounter.text = string.Format("{00:00}:{1:00}:{2:00}", min, sec, fraction);
+		    timeCounter.text = string.Format("{0:00}:{1:00}:{2:00}", min, sec, fraction);
     	}
 	}
 
@@ -120,7 +120,7 @@ public class timer : MonoBehaviour
                 min = (int)(score / 60);
                 sec = (int)(score % 60);
                 fraction = (int)(score * 10 % 10);
-                bestt.text = string.Format("{00:00}:{1:00}:{2:00}", min, sec, fraction);
+                bestt.text = string.Format("{0:00}:{1:00}:{2:00}", min, sec, fraction);
                 StartCoroutine(coroutine());
             }
             
@@ -162,10 +162,10 @@ public class timer : MonoBehaviour
     {
         
         // Always true here, since cp2 is activated just before this starts.
-        if (cp2.gameObject.active)
+        if (cp2.active)
         {
             yield return new WaitForSeconds(2);
-            truck.gameObject.active = false;
+            truck.active = false;
             yield return new WaitForSeconds(30);
             Application.LoadLevel(0);
         }
