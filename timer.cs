@@ -121,7 +121,7 @@ public class timer : MonoBehaviour
                 sec = (int)(score % 60);
                 fraction = (int)(score * 10 % 10);
                 bestt.text = string.Format("{0:00}:{1:00}:{2:00}", min, sec, fraction);
-                StartCoroutine(coroutine());
+                StartCoroutine(EndRace());
             }
             
          }
@@ -158,7 +158,7 @@ public class timer : MonoBehaviour
         }
     }
 
-    IEnumerator coroutine()
+    IEnumerator EndRace()
     {
         
         // Always true here, since cp2 is activated just before this starts.
