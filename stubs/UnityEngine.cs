@@ -58,7 +58,6 @@ public class GameObject : Object
         Engine.scene.Add(this);
     }
 
-
     public static GameObject Find(string name) => Engine.scene.Find(g => g.name == name);
 
     public T AddComponent<T>() where T : Component, new()
